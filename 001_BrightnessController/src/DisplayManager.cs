@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml.Serialization;
+using BrightnessController.Displays;
 using BrightnessController.Interop;
 using Hardcodet.Wpf.TaskbarNotification;
 using Microsoft.Win32;
@@ -25,12 +26,12 @@ namespace BrightnessController
         /// Only this class adds or removes displays; each one in it is subscribed to DeviceRemoved
         /// and owned here until disposed.
         /// </summary>
-        readonly ObservableCollection<Display> displays;
+        readonly ObservableCollection<DisplayBase> displays;
         /// <summary>
         /// Consumers get a live read-only view, so they see additions and removals but cannot
         /// change the list themselves.
         /// </summary>
-        readonly ReadOnlyObservableCollection<Display> readOnlyDisplayCollection;
+        readonly ReadOnlyObservableCollection<DisplayBase> readOnlyDisplayCollection;
 
         HidDeviceManager hidDeviceManager = new HidDeviceManager();
 
@@ -77,7 +78,7 @@ namespace BrightnessController
                 // each pass.
                 while (displays.Count > 0)
                 {
-                    Display d = displays[0];
+                    DisplayBase d = displays[0];
                     d.DeviceRemoved -= DeviceRemoved;
                     displays.Remove(d);
                     d.Dispose();
@@ -94,8 +95,8 @@ namespace BrightnessController
 
         public DisplayManager()
         {
-            displays = new ObservableCollection<Display>();
-            readOnlyDisplayCollection = new ReadOnlyObservableCollection<Display>(displays);
+            displays = new ObservableCollection<DisplayBase>();
+            readOnlyDisplayCollection = new ReadOnlyObservableCollection<DisplayBase>(displays);
 
             // Subscribed before the first scan so a device that arrives later also triggers a
             // rescan.
@@ -114,7 +115,7 @@ namespace BrightnessController
             UpdateDisplayList();
         }
 
-        public ReadOnlyObservableCollection<Display> CinemaDisplays
+        public ReadOnlyObservableCollection<DisplayBase> CinemaDisplays
         {
             get { return readOnlyDisplayCollection; }
         }
@@ -185,7 +186,7 @@ namespace BrightnessController
 
             while (displays.Count > 0)
             {
-                Display d = displays[0];
+                DisplayBase d = displays[0];
                 d.DeviceRemoved -= DeviceRemoved;
                 displays.Remove(d);
                 d.Dispose();
@@ -232,7 +233,9 @@ namespace BrightnessController
                     // same display twice.
                     if (!displays.Any(i => i.HidDeviceInfo.Path == di.Path))
                     {
-                        Display d = new Display(di);
+                        DisplayBase d = di.ProductId == 0x9227 ? new ThunderboltDisplay27(di)
+                            : di.ProductId == 0x9226 ? (DisplayBase)new CinemaDisplay27(di)
+                            : new CinemaDisplay24(di);
                         if (d != null)
                         {
                             // Initialized before it is subscribed and added, so a display whose
@@ -252,7 +255,7 @@ namespace BrightnessController
         private void DeviceRemoved(object sender, EventArgs e)
         {
             // Only Display instances subscribe to this handler, so the cast holds.
-            Display d = (Display)sender;
+            DisplayBase d = (DisplayBase)sender;
             d.DeviceRemoved -= DeviceRemoved;
             displays.Remove(d);
             d.Dispose();
