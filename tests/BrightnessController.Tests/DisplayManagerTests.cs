@@ -154,7 +154,7 @@ namespace BrightnessController.Tests
             var removed = manager.CinemaDisplays[0];
 
             first.Unplug();
-            Assert.Same(second.Path, manager.CinemaDisplays.Single().HidDeviceInfo.Path);
+            Assert.Equal(second.Path, manager.CinemaDisplays.Single().HidDeviceInfo.Path);
             Assert.False(manager.HasErrorMessage);
 
             // A closed display reaches the device no more.
