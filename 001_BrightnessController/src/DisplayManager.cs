@@ -73,6 +73,9 @@ namespace BrightnessController
             // path does nothing.
             if (disposing)
             {
+                SystemEvents.SessionSwitch -= SystemEventsSessionSwitch;
+                SystemEvents.PowerModeChanged -= SystemEvents_PowerModeChanged;
+
                 // Unsubscribe before removing and disposing so a removal event raised during
                 // disposal is not handled again; index 0 is used because the collection shrinks on
                 // each pass.
@@ -102,8 +105,8 @@ namespace BrightnessController
             // rescan.
             hidDeviceManager.NewDeviceArrived += HandleNewDeviceArrived;
 
-            // SystemEvents are static, so these subscriptions keep this instance reachable while
-            // they remain attached.
+            // SystemEvents are static, so these subscriptions keep this instance reachable until
+            // Dispose detaches them.
             SystemEvents.SessionSwitch += SystemEventsSessionSwitch;
             SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
 

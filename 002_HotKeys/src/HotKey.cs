@@ -25,7 +25,15 @@ namespace HotKeys
             // The id is passed as wParam with WM_HOTKEY, which is how presses for this instance
             // are recognised.
             id = GetHashCode();
-            RegisterHotKey();
+            try
+            {
+                RegisterHotKey();
+            }
+            catch
+            {
+                fakeHwndSource.Dispose();
+                throw;
+            }
             ComponentDispatcher.ThreadPreprocessMessage += ThreadPreprocessMessageMethod;
         }
 
@@ -38,6 +46,7 @@ namespace HotKeys
             // reachable and keeps handling messages.
             ComponentDispatcher.ThreadPreprocessMessage -= ThreadPreprocessMessageMethod;
             UnregisterHotKey();
+            fakeHwndSource.Dispose();
         }
 
         public event EventHandler HotKeyPressed;

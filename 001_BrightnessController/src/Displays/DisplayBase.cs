@@ -67,35 +67,38 @@ namespace BrightnessController.Displays
 
         public int Brightness
         {
-            // Brightness is read under the lock, but its setter takes no lock.
+            // Read and written under the lock, so a device report cannot interleave with a change.
             get { lock (hardwareLock) { return brightness; } }
             set
             {
-                if (brightness != value)
+                lock (hardwareLock)
                 {
-                    // Out-of-range values are clamped rather than rejected, e.g. 70000 becomes
-                    // 65535 on a device whose maximum is 65535.
-                    if (value < MinimumBrightnessValue)
+                    if (brightness != value)
                     {
-                        brightness = MinimumBrightnessValue;
-                    }
-                    else if (value > MaximumBrightnessValue)
-                    {
-                        brightness = MaximumBrightnessValue;
-                    }
-                    else
-                    {
-                        brightness = value;
-                    }
+                        // Out-of-range values are clamped rather than rejected, e.g. 70000 becomes
+                        // 65535 on a device whose maximum is 65535.
+                        if (value < MinimumBrightnessValue)
+                        {
+                            brightness = MinimumBrightnessValue;
+                        }
+                        else if (value > MaximumBrightnessValue)
+                        {
+                            brightness = MaximumBrightnessValue;
+                        }
+                        else
+                        {
+                            brightness = value;
+                        }
 
-                    // A value that came from the device is not sent back to it, which avoids an
-                    // echo loop.
-                    if (!handelingInterrupt)
-                    {
-                        SetDisplayBrightness(brightness);
-                    }
+                        // A value that came from the device is not sent back to it, which avoids an
+                        // echo loop.
+                        if (!handelingInterrupt)
+                        {
+                            SetDisplayBrightness(brightness);
+                        }
 
-                    OnPropertyChanged("Brightness");
+                        OnPropertyChanged("Brightness");
+                    }
                 }
             }
         }
@@ -164,20 +167,24 @@ namespace BrightnessController.Displays
         }
 
         /// <summary>
-        /// Sealed so that every report, and every handler it raises, runs with the echo guard set.
+        /// Sealed so that every report, and every handler it raises, runs with the echo guard set,
+        /// under the lock that the setters take.
         /// The finally clears the guard even if a handler throws.
         /// </summary>
         protected sealed override void OnDataRecived(byte[] buffer)
         {
-            try
+            lock (hardwareLock)
             {
-                handelingInterrupt = true;
+                try
+                {
+                    handelingInterrupt = true;
 
-                base.OnDataRecived(buffer);
-            }
-            finally
-            {
-                handelingInterrupt = false;
+                    base.OnDataRecived(buffer);
+                }
+                finally
+                {
+                    handelingInterrupt = false;
+                }
             }
         }
 
