@@ -21,7 +21,7 @@ namespace BrightnessController.Displays
         /// True only while a device report is being dispatched, so values it reports are stored
         /// without being written back to the device.
         /// </summary>
-        private bool handelingInterrupt;
+        private bool handlingInterrupt;
 
         protected DisplayBase(HidPathInfo hidPathInfo) : base(hidPathInfo)
         {
@@ -92,7 +92,7 @@ namespace BrightnessController.Displays
 
                         // A value that came from the device is not sent back to it, which avoids an
                         // echo loop.
-                        if (!handelingInterrupt)
+                        if (!handlingInterrupt)
                         {
                             SetDisplayBrightness(brightness);
                         }
@@ -114,7 +114,7 @@ namespace BrightnessController.Displays
                     {
                         autoBrightness = value;
 
-                        if (!handelingInterrupt)
+                        if (!handlingInterrupt)
                         {
                             SetAutoBrightness(value);
                         }
@@ -177,13 +177,13 @@ namespace BrightnessController.Displays
             {
                 try
                 {
-                    handelingInterrupt = true;
+                    handlingInterrupt = true;
 
                     base.OnDataRecived(buffer);
                 }
                 finally
                 {
-                    handelingInterrupt = false;
+                    handlingInterrupt = false;
                 }
             }
         }
