@@ -231,14 +231,13 @@ namespace BrightnessController
 
                 foreach (var pathInfo in devicePathInfos)
                 {
-                    var di = pathInfo;
                     // Matching on device path keeps repeated arrival notifications from adding the
                     // same display twice.
-                    if (!displays.Any(i => i.HidDeviceInfo.Path == di.Path))
+                    if (!displays.Any(i => i.HidDeviceInfo.Path == pathInfo.Path))
                     {
-                        DisplayBase d = di.ProductId == 0x9227 ? new ThunderboltDisplay27(di)
-                            : di.ProductId == 0x9226 ? (DisplayBase)new CinemaDisplay27(di)
-                            : new CinemaDisplay24(di);
+                        DisplayBase d = pathInfo.ProductId == 0x9227 ? new ThunderboltDisplay27(pathInfo)
+                            : pathInfo.ProductId == 0x9226 ? (DisplayBase)new CinemaDisplay27(pathInfo)
+                            : new CinemaDisplay24(pathInfo);
                         if (d != null)
                         {
                             // Initialized before it is subscribed and added, so a display whose
@@ -257,7 +256,7 @@ namespace BrightnessController
 
         private void DeviceRemoved(object sender, EventArgs e)
         {
-            // Only Display instances subscribe to this handler, so the cast holds.
+            // Only DisplayBase instances subscribe to this handler, so the cast holds.
             DisplayBase d = (DisplayBase)sender;
             d.DeviceRemoved -= DeviceRemoved;
             displays.Remove(d);
